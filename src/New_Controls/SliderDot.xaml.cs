@@ -1,0 +1,29 @@
+using System.Windows.Controls;
+
+namespace Drasavex.New_Controls
+{
+    public partial class SliderDot : Button
+    {
+        LauncherWindow launcherWindow;
+        Article aArticle;
+
+        public SliderDot(LauncherWindow _launcherWindow, Article _article)
+        {
+            InitializeComponent();
+
+            aArticle = _article;
+            launcherWindow = _launcherWindow;
+        }
+
+        public void SetAsCurrentSelected()
+        {
+            // The current dot is marked by disabling it, which also stops it being clicked again.
+            this.IsEnabled = false;
+        }
+
+        private void Button_Click(object sender, System.Windows.RoutedEventArgs e)
+        {
+
+        }
+    }
+}
