@@ -21,7 +21,6 @@ using System.Management;
 using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using Drasavex.DataAccess;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Drawing;
@@ -408,13 +407,7 @@ namespace Drasavex
                 }
                 else
                 {
-                    StartButton.IsEnabled = true;
-                    StartButton.Visibility = Visibility.Visible;
-                    UpdateButton.IsEnabled = false;
-                    UpdateButton.Visibility = Visibility.Hidden;
-                    Play_Main.IsEnabled = true;
-                    Play_Test.IsEnabled = true;
-                    DL_TextPlaceholder.Text = "Your game is up to date. You can now start the game.";
+                    ShowGameUpToDate();
                 }
 
                 LauncherWindow.lastCheckedForUpdates = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + (10 * 60 * 1000);
@@ -423,6 +416,18 @@ namespace Drasavex
             catch
             {
             }
+        }
+
+        // Also where a finished download leaves the window.
+        public void ShowGameUpToDate()
+        {
+            StartButton.IsEnabled = true;
+            StartButton.Visibility = Visibility.Visible;
+            UpdateButton.IsEnabled = false;
+            UpdateButton.Visibility = Visibility.Hidden;
+            Play_Main.IsEnabled = true;
+            Play_Test.IsEnabled = true;
+            DL_TextPlaceholder.Text = "Your game is up to date. You can now start the game.";
         }
 
 

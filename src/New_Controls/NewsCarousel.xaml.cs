@@ -13,7 +13,7 @@ namespace Drasavex.New_Controls
 {
     public partial class NewsCarousel : UserControl
     {
-        private List<NewsItem> _newsItems;
+        private List<Article> _newsItems;
         private int _currentIndex = 0;
         private DispatcherTimer _autoTimer;
         private List<Ellipse> _dots;
@@ -30,7 +30,7 @@ namespace Drasavex.New_Controls
         public NewsCarousel()
         {
             InitializeComponent();
-            _newsItems = new List<NewsItem>();
+            _newsItems = new List<Article>();
             _dots = new List<Ellipse>();
 
             _mornFont = new FontFamily("/Drasavex;component/Assets/Fonts/#Morn");
@@ -84,7 +84,7 @@ namespace Drasavex.New_Controls
                 _newsItems.Clear();
                 foreach (var article in jsonResponse.articles)
                 {
-                    _newsItems.Add(new NewsItem
+                    _newsItems.Add(new Article
                     {
                         Title = article.title,
                         Description = article.description,
@@ -156,7 +156,7 @@ namespace Drasavex.New_Controls
 
             // _currentIndex stays in range because the tick wraps it and dots only hold valid
             // indices.
-            NewsItem currentNews = _newsItems[_currentIndex];
+            Article currentNews = _newsItems[_currentIndex];
 
             ContentGrid.Children.Clear();
 
@@ -248,12 +248,12 @@ namespace Drasavex.New_Controls
             _autoTimer.Stop();
             _autoTimer.Start();
         }
+    }
 
-        public class NewsItem
-        {
-            public string Title { get; set; }
-            public string Description { get; set; }
-            public string Url { get; set; }
-        }
+    public class Article
+    {
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public string Url { get; set; }
     }
 }

@@ -5,6 +5,17 @@ using System.Windows.Media;
 namespace Drasavex.New_Controls
 {
     /// <summary>
+    /// A server's status as the launcher server answers it; Automatic while it is being asked.
+    /// </summary>
+    public enum OnlineStatus
+    {
+        Online,
+        GMOnly,
+        Offline,
+        Automatic
+    }
+
+    /// <summary>
     /// Bindings using these converters must be one-way, because ConvertBack throws. Null, other
     /// types and unlisted enum values all read "ONLINE".
     /// </summary>
