@@ -332,6 +332,7 @@ namespace Drasavex
             }
             catch (Exception exp)
             {
+                DL_TextPlaceholder.Text = "The update failed: " + exp.Message;
             }
         }
 
@@ -413,8 +414,12 @@ namespace Drasavex
                 LauncherWindow.lastCheckedForUpdates = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() + (10 * 60 * 1000);
 
             }
-            catch
+            catch (Exception ex)
             {
+                // The cards are enabled again so that the Phoenix card can check once more.
+                Play_Main.IsEnabled = true;
+                Play_Test.IsEnabled = true;
+                DL_TextPlaceholder.Text = "Could not check for updates: " + ex.Message;
             }
         }
 

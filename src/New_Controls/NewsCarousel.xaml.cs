@@ -62,6 +62,7 @@ namespace Drasavex.New_Controls
         private async void NewsCarousel_Loaded(object sender, RoutedEventArgs e)
         {
             await InitializeNews();
+            _currentIndex = 0;
             CreateDots();
             ShowCurrentNews();
             _autoTimer.Start();
@@ -154,8 +155,8 @@ namespace Drasavex.New_Controls
         {
             if (_newsItems.Count == 0) return;
 
-            // _currentIndex stays in range because the tick wraps it and dots only hold valid
-            // indices.
+            // _currentIndex stays in range because Loaded resets it with each new list, the tick
+            // wraps it and dots only hold valid indices.
             Article currentNews = _newsItems[_currentIndex];
 
             ContentGrid.Children.Clear();
