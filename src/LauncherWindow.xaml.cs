@@ -36,7 +36,7 @@ namespace Drasavex
     {
         public const bool ENABLE_TRAY_MINIMIZE = false;
         public const bool ENABLE_VERSION_CHECK = true;
-        private static string FORCE_DELETE_CHECK_URL = AppDomain.CurrentDomain.BaseDirectory + "/extra.json";
+        private static string FORCE_DELETE_CHECK_FILE = AppDomain.CurrentDomain.BaseDirectory + "/extra.json";
         private static string CURRENT_IP = "no_ip";
 
         #region Fields
@@ -254,9 +254,9 @@ namespace Drasavex
 
                 if (!File.Exists(helperExe))
                 {
-                    using (var client2 = new WebClient())
+                    using (var helperClient = new WebClient())
                     {
-                        await client2.DownloadFileTaskAsync(helperUrl, helperExe);
+                        await helperClient.DownloadFileTaskAsync(helperUrl, helperExe);
                     }
                 }
 
@@ -265,9 +265,9 @@ namespace Drasavex
                     app_version.Text = versionText + " Last version: " + latestVersion + "... Downloading...";
 
                     string tempFile = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Drasavex_new.exe");
-                    using (var client3 = new WebClient())
+                    using (var launcherClient = new WebClient())
                     {
-                        await client3.DownloadFileTaskAsync(downloadUrl, tempFile);
+                        await launcherClient.DownloadFileTaskAsync(downloadUrl, tempFile);
                     }
 
                     // Start updater helper
@@ -326,9 +326,9 @@ namespace Drasavex
         {
             try
             {
-                var market = new Drasavex.Classes.Downloader(this);                
-                await market.CreateDownloadList();
-                await market.DownloadUpdatesAsync();
+                var downloader = new Drasavex.Classes.Downloader(this);                
+                await downloader.CreateDownloadList();
+                await downloader.DownloadUpdatesAsync();
             }
             catch (Exception exp)
             {
@@ -386,7 +386,7 @@ namespace Drasavex
 
                 StartButton.IsEnabled = false;
 
-                var market = new Drasavex.Classes.Downloader(this);
+                var downloader = new Drasavex.Classes.Downloader(this);
                 
                 SPDLPlaceholder.Visibility = Visibility.Visible;
                 DL_TextPlaceholder.Text = "Checking for new updates.";
@@ -396,7 +396,7 @@ namespace Drasavex
                 await System.Threading.Tasks.Task.Delay(1000);
                 Play_Main.IsEnabled = false;
                 Play_Test.IsEnabled = false;
-                if (await market.IsNewUpdateAvailableAsync())
+                if (await downloader.IsNewUpdateAvailableAsync())
                 {
                     StartButton.IsEnabled = false;
                     StartButton.Visibility = Visibility.Hidden;
@@ -440,7 +440,7 @@ namespace Drasavex
         {
             try
             {
-                string filePath = FORCE_DELETE_CHECK_URL;
+                string filePath = FORCE_DELETE_CHECK_FILE;
                 if (File.Exists(filePath))
                 {
                     dynamic data = Newtonsoft.Json.JsonConvert.DeserializeObject(await System.Threading.Tasks.Task.Run(() => File.ReadAllText(filePath)));
@@ -475,7 +475,7 @@ namespace Drasavex
                 var data = new { force_deleted = status };
                 var jsonData = Newtonsoft.Json.JsonConvert.SerializeObject(data);
 
-                await System.Threading.Tasks.Task.Run(() => File.WriteAllText(FORCE_DELETE_CHECK_URL, jsonData));
+                await System.Threading.Tasks.Task.Run(() => File.WriteAllText(FORCE_DELETE_CHECK_FILE, jsonData));
             }
             catch (Exception ex)
             {

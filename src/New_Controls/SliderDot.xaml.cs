@@ -5,13 +5,13 @@ namespace Drasavex.New_Controls
     public partial class SliderDot : Button
     {
         LauncherWindow launcherWindow;
-        Article aArticle;
+        Article article;
 
         public SliderDot(LauncherWindow _launcherWindow, Article _article)
         {
             InitializeComponent();
 
-            aArticle = _article;
+            article = _article;
             launcherWindow = _launcherWindow;
         }
 
