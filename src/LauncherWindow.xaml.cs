@@ -140,11 +140,10 @@ namespace Drasavex
             };
 
             // Create Context Menu
-            var menu = new ContextMenuStrip();
-            _contextMenu = menu; // Store reference
-            menu.Items.Add("Open", null, (s, e) => ShowWindow());
-            menu.Items.Add("Close", null, (s, e) => ExitApplication());
-            _notifyIcon.ContextMenuStrip = menu;
+            _contextMenu = new ContextMenuStrip();
+            _contextMenu.Items.Add("Open", null, (s, e) => ShowWindow());
+            _contextMenu.Items.Add("Close", null, (s, e) => ExitApplication());
+            _notifyIcon.ContextMenuStrip = _contextMenu;
         }
 
         private void ShowWindow()
@@ -239,7 +238,7 @@ namespace Drasavex
         public async Task<bool> CheckAndUpdateSelfAsync()
         {
             app_version.Text = "Version: Drasavex Updater " + Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            string versionText = "Version: Drasavex Updater " + Assembly.GetExecutingAssembly().GetName().Version.ToString();
+            string versionText = app_version.Text;
             using (var client = new WebClient())
             {
                 var json = await client.DownloadStringTaskAsync(Drasavex.Properties.Settings.Default.LauncherVer);
@@ -373,7 +372,7 @@ namespace Drasavex
             {
                 if (ENABLE_VERSION_CHECK)
                 {
-                    //CHECK SELF VERISON
+                    //CHECK SELF VERSION
                     if (await CheckAndUpdateSelfAsync())
                     {
                         //Exit
@@ -440,10 +439,9 @@ namespace Drasavex
         {
             try
             {
-                string filePath = FORCE_DELETE_CHECK_FILE;
-                if (File.Exists(filePath))
+                if (File.Exists(FORCE_DELETE_CHECK_FILE))
                 {
-                    dynamic data = Newtonsoft.Json.JsonConvert.DeserializeObject(await System.Threading.Tasks.Task.Run(() => File.ReadAllText(filePath)));
+                    dynamic data = Newtonsoft.Json.JsonConvert.DeserializeObject(await System.Threading.Tasks.Task.Run(() => File.ReadAllText(FORCE_DELETE_CHECK_FILE)));
 
                     if (!(bool)(data.force_deleted ?? false))
                     {
